@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace JALDANIX
 {
@@ -12,6 +13,21 @@ namespace JALDANIX
         public int Current { get; private set; } = 0;
 
         private List<IMotion> motions = new List<IMotion>();
+
+        protected HiCONDLL.ERROR result;
+        protected double feedrate;
+        protected double acceleration;
+        protected bool complete = false;
+
+        public MotionSequence()
+        {
+        }
+
+        public MotionSequence(double feedrate, double acceleration)
+        {
+            this.feedrate = feedrate;
+            this.acceleration = acceleration;
+        }
 
         public IEnumerator<IMotion> GetEnumerator()
         {
@@ -64,6 +80,52 @@ namespace JALDANIX
                     this.Current = this.motions.Count;
                 }
             }
+        }
+
+        /// <summary>
+        /// Runs MotionProcess on a worker. At its end the sequence turns Complete when complete is
+        /// set, and Aborted when it is not or when a step aborted or Cancel was called.
+        /// </summary>
+        public Task ExecuteAsync()
+        {
+            this.Status = MotionStatus.Executing;
+            return Task.Run(() =>
+                {
+                    this.MotionProcess();
+                    if (this.Status != MotionStatus.Aborted)
+                        this.Status = this.complete ? MotionStatus.Complete : MotionStatus.Aborted;
+                });
+        }
+
+        /// <summary>
+        /// Polls the sequence's own steps until they are done.
+        /// </summary>
+        protected virtual void MotionProcess()
+        {
+            while (!this.Complete)
+            {
+                this.Execute();
+                System.Threading.Thread.Sleep(10);
+            }
+            this.complete = true;
+        }
+
+        /// <summary>
+        /// Keeps the controller's answer in result. A failure clears complete.
+        /// </summary>
+        protected bool MotionSuccess(HiCONDLL.ERROR result)
+        {
+            this.result = result;
+            if (result == HiCONDLL.ERROR.SUCCESS)
+                return true;
+            this.complete = false;
+            return false;
+        }
+
+        protected void WaitForMotionDone()
+        {
+            while (HiCONDLL.jaldanixStatusIsMoving(-1))
+                System.Threading.Thread.Sleep(10);
         }
     }
 }
