@@ -1,5 +1,3 @@
-using JALDANIX;
-
 namespace JALDANIX {
     /// <summary>
     /// Runs arcs given by radius, by angle and by centre point, starting and ending at (2, 2, 0).

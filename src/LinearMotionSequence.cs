@@ -1,5 +1,3 @@
-using JALDANIX;
-
 namespace JALDANIX {
     /// <summary>
     /// Drives the tool around a 2 by 2 square in the XY plane with Z held at 0, one absolute linear
