@@ -52,24 +52,12 @@ namespace JALDANIX {
 
             WaitForMotionDone();
 
-            double[] point = new double[3];
-            point[0] = -2.0;
-            point[1] = 2.0;
-            point[2] = 0.0;
-            // Half circle of 180 degrees about a centre found from point (-2, 2); the first
-            // argument differs from the radius arcs.
-            result = HiCONDLL.jaldanixCmdExecuteArcMoveAngle(1, point, 180.0, feedrate, true);
-            
-            if(!MotionSuccess(result)){
-                return;
-            }
-
-            WaitForMotionDone();
-            
             double[] point4 = new double[3];
-            point4[0] = 2.0;
+            point4[0] = -2.0;
             point4[1] = 2.0;
             point4[2] = 0.0;
+            // Half circle of 180 degrees about a centre found from point (-2, 2); the first
+            // argument differs from the radius arcs.
             result = HiCONDLL.jaldanixCmdExecuteArcMoveAngle(1, point4, 180.0, feedrate, true);
             
             if(!MotionSuccess(result)){
@@ -77,14 +65,26 @@ namespace JALDANIX {
             }
 
             WaitForMotionDone();
+            
+            double[] point5 = new double[3];
+            point5[0] = 2.0;
+            point5[1] = 2.0;
+            point5[2] = 0.0;
+            result = HiCONDLL.jaldanixCmdExecuteArcMoveAngle(1, point5, 180.0, feedrate, true);
+            
+            if(!MotionSuccess(result)){
+                return;
+            }
 
-            double[] point2d = new double[3];
-            point2d[0] = 0.0;
-            point2d[1] = 4.0;
-            point2d[2] = 0.0;
+            WaitForMotionDone();
+
+            double[] point6 = new double[3];
+            point6[0] = 0.0;
+            point6[1] = 4.0;
+            point6[2] = 0.0;
             // Centre is given as the offset (-2.0, 0.0); from (2, 2) that puts the centre at (0,
             // 2), radius 2, ending at (0, 4).
-            result = HiCONDLL.jaldanixCmdExecuteArcMoveCenter(2, point2d, -2.0, 0.0, feedrate, true);
+            result = HiCONDLL.jaldanixCmdExecuteArcMoveCenter(2, point6, -2.0, 0.0, feedrate, true);
             
             if(!MotionSuccess(result)){
                 return;
@@ -92,12 +92,12 @@ namespace JALDANIX {
             
             WaitForMotionDone();
             
-            double[] point3d = new double[3];
-            point3d[0] = 0.0;
-            point3d[1] = 4.0;
-            point3d[2] = 0.0;
+            double[] point7 = new double[3];
+            point7[0] = 0.0;
+            point7[1] = 4.0;
+            point7[2] = 0.0;
             // Same offset and end point, but the first argument is 0.
-            result = HiCONDLL.jaldanixCmdExecuteArcMoveCenter(0, point3d, -2.0, 0.0, feedrate, true);
+            result = HiCONDLL.jaldanixCmdExecuteArcMoveCenter(0, point7, -2.0, 0.0, feedrate, true);
             
             if(!MotionSuccess(result)){
                 return;
